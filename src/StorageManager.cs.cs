@@ -16,9 +16,10 @@ namespace LocalStorage
         private const string StorageName = "platezhka_storage.xml";
         /// <summary>
         /// Root of the system drive. For example, "C:\Windows\system32" gives
-        /// "C:\Dispatcher\LocalStorage\".
+        /// "C:\Dispatcher\LocalStorage\". Where the system has no system directory (Linux), the
+        /// root of the file system stands in: "/Dispatcher\LocalStorage\".
         /// </summary>
-        public static readonly string StoragePath = Path.Combine(Path.GetPathRoot(Environment.SystemDirectory), @"Dispatcher\LocalStorage\");
+        public static readonly string StoragePath = Path.Combine(Path.GetPathRoot(Environment.SystemDirectory) ?? "/", @"Dispatcher\LocalStorage\");
         public string FullStoragePath { get { return Path.Combine(StoragePath, StorageName); } }
 
         private static readonly ILog Logger = LogManager.GetLogger(typeof(StorageManager));
