@@ -274,7 +274,7 @@ namespace LocalStorage
         /// <param name="storage">Об'єкт </param>
         private void SetDefaultStorage(Storage storage)
         {
-            storage = new Storage { Version = Storage.CurrentVersion };
+            Storage = new Storage { Version = Storage.CurrentVersion };
         }
 
         public void Dispose()
