@@ -21,7 +21,8 @@ namespace LocalStorage.Tests
 
         public StorageManagerTests()
         {
-            File.Delete(_file);
+            if (File.Exists(_file))
+                File.Delete(_file);
         }
 
         private int FileVersion()
