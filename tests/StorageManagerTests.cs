@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Xml.Linq;
-using LocalStorage;
 using LocalStorage.StorageMembers;
 using LocalStorage.StorageMembers.BaseMember;
 using LocalStorage.StorageMembers.Hrlpers;
