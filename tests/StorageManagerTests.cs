@@ -19,8 +19,8 @@ namespace LocalStorage.Tests
 
         public StorageManagerTests()
         {
-            if (File.Exists(_file))
-                File.Delete(_file);
+            Directory.CreateDirectory(StorageManager.StoragePath);
+            File.Delete(_file);
         }
 
         private int FileVersion()
