@@ -216,9 +216,7 @@ namespace LocalStorage
                 // file throws and lands in the catch below.
                 if (XElement.Parse(LoadXml(FullStoragePath)).Name != "Storage")
                 {
-                    const string msg = "Поточне сховище має некоретний формат. Міграція зупинена.";
-
-                    Logger.Info(msg);
+                    Logger.Info("Поточне сховище має некоретний формат. Міграція зупинена.");
 
                     return;
                 }
@@ -257,9 +255,7 @@ namespace LocalStorage
             // then Properties (Settings).
             if (element.HasElements)
             {
-                var settingsXMLElements = element.Elements();
-
-                result.AddRange(settingsXMLElements.Select(o => new StorageMigrateDataItem(o, element.Name.LocalName)).ToList());
+                result.AddRange(element.Elements().Select(o => new StorageMigrateDataItem(o, element.Name.LocalName)));
 
                 result.AddRange(element.Elements().Select(e => GetElements(e)).SelectMany(e => e));
                
